@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 
+public delegate void CarCollidedWithWorldObject();
+public delegate void CarStoppedInZone();
 public class CollisionDetector : MonoBehaviour {
     public static CollisionDetector instance;
     public Rigidbody CarRigitbody;
@@ -45,6 +47,8 @@ public class CollisionDetector : MonoBehaviour {
         // in a frame.
         collisionWithWorld = true;
     }
+
+    void OnCollisionEnter(Collision collision) { OnCollision(collision); }
 
     void LateUpdate()
     {

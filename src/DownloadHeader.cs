@@ -40,7 +40,11 @@ public enum DownloadType
 	/// <summary>
 	/// Any types.
 	/// </summary>
-	Any = 5
+	Any = 5,
+
+	ContentPack = 6,
+	DataPack = 7,
+	LangPack = 8
 }
 
 /// <summary>

@@ -36,10 +36,9 @@ public class EventBase<T> : EventBaseParent where T : EventBase<T>
 
     public static void Subscribe(Events.EventDelegate<T> del)
     {
-        // This rejects del only when it equals the whole current delegate, meaning the sole
-        // subscriber; otherwise a duplicate is added and runs twice.
+        // A handler that is already subscribed is refused, so it never runs twice.
         if(events != null)
-			if(events.Equals(del))
+			if(Array.IndexOf(events.GetInvocationList(), del) >= 0)
 				return;
         events += del;
     }

@@ -8,15 +8,20 @@ public class FullScreenADGUICtrl {
 	private FullScreenADGUI m_view;
 
 	public FullScreenADGUICtrl(FullScreenADGUI view) {
-		
+		m_view = view;
+		view.Init(this);
 	}
 	public void ShowGUI() {
 		// The body runs only when some network is reachable. With no connection, showing the panel
 		// does nothing.
 		if (Application.internetReachability != NetworkReachability.NotReachable) {
+			m_view.gameObject.SetActive(true);
+			m_view.ShowGUI();
 		}
 	}
 	public void HideGUI() {
+		m_view.HideGUI();
+		m_view.gameObject.SetActive(false);
 	}
 
 	public void UpdateGUI() {

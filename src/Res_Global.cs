@@ -184,7 +184,7 @@ public class Res_Global : MonoBehaviour
 		{
 			newRequest.SetFromStorage (resource);
 			
-			downloadData[type].GetRequests().Add (resName, newRequest);
+			downloadData[type].GetRequests()[resName] = newRequest;
 			
 			Debug.Log ("Resource Getted From Storage");
 			return;
@@ -402,6 +402,7 @@ public class Res_Global : MonoBehaviour
 	private const string UNITY_BUNDLE_EXTENSION = ".unity3d";
 
 	public DataContainer[] dataContainer;
+	public string downloadPath = "http://bundles.example/upload/game/Bundles/";
 	
 	uint loadingsCount = 0;
 		
@@ -415,7 +416,6 @@ public class Res_Global : MonoBehaviour
 #region Path Section	
 	private string GetPathToResource (string resName, DownloadType type)
 	{
-		string downloadPath = "http://bundles.example/upload/game/Bundles/";
 		string path2Res = string.Empty;  
 
 		switch (type)

@@ -157,12 +157,12 @@ public class SoundFactory : MonoBehaviour {
 
     void OnMusicEnabled() {
         foreach (AudioSource s in m_sources_music.Values) {
-            s.mute = m_musicEnabled;
+            s.mute = !m_musicEnabled;
         }
     }
     void OnSoundEnabled() {
         foreach (AudioSource s in m_sources_sound.Values) {
-            s.mute = m_soundEnabled;
+            s.mute = !m_soundEnabled;
         }
     }
 
