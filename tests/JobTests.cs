@@ -84,7 +84,9 @@ public class JobTests : GameTest
 	public void Ad_panel_shows_when_the_network_is_reachable_and_close_hides_it()
 	{
 		Boot();
-		StartLevel1();
+		Run("click PlayButtonPressed", "wait 1.5", "click 01", "wait 0.5");
+		Assert.Contains("screen FullScreenADGUI", Look());
+		Run("click CloseButtonPressed");
 		Assert.DoesNotContain("screen FullScreenADGUI", Look());
 		Engine.Reachability = NetworkReachability.NotReachable;
 		Run("click PauseButtonPressed", "click RestartButtonPressed", "wait 0.5");
