@@ -44,6 +44,7 @@ public static class Example
 		Engine.Step(Frame);
 		ShowInventory("after start");
 		GameObject.Find("RandomItem").SendMessage("OnClick");
+		Engine.Step(Frame);
 		ShowInventory("after a click on RandomItem");
 		GameObject.Find("WeaponSlot").SendMessage("OnClick");
 		Engine.Step(Frame);
