@@ -114,10 +114,11 @@ namespace UnityEngine
 
 		internal static void Keep(Object target)
 		{
-			Transform t = target is GameObject g ? g.transform : ((Component)target).transform;
-			while (t.parent != null) t = t.parent;
-			kept.Add(t.gameObject);
+			kept.Add(Root(GameObjectOf(target).transform).gameObject);
 		}
+
+		/// <summary>The object itself, or the object a component is on.</summary>
+		internal static GameObject GameObjectOf(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
 
 		internal static void RequestLevel(string name)
 		{
@@ -215,7 +216,7 @@ namespace UnityEngine
 		/// <summary>Copies the whole hierarchy; references inside it point at the copies.</summary>
 		internal static Object Clone(Object original)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
+			GameObject source = GameObjectOf(original);
 			var map = new Dictionary<Object, Object>();
 			bool wasLoading = loading;
 			loading = true;

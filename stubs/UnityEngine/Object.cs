@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object copy = Engine.Clone(original);
-			Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
+			Transform t = Engine.GameObjectOf(copy).transform;
 			t.position = position;
 			t.rotation = rotation;
 			return copy;
