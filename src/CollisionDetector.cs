@@ -19,6 +19,7 @@ public class CollisionDetector : MonoBehaviour {
     bool isLoadPoint;
     bool isUnloadPoint;
     public float waitForEndOfLevel = 2f;
+    bool waitingForEndOfLevel;
 
 
     void Awake()
@@ -78,8 +79,8 @@ public class CollisionDetector : MonoBehaviour {
                 CarCargoContainer.Instance.Unloadcargo(CarUnloadingPoint.instance);
             }
 
-            // Started on every frame the car stays still in the zone; each copy that finds the
-            // point full waits and then raises carStoppedInZone.
+            // Started on every frame the car stays still in the zone; only the first copy that finds
+            // the point full waits and then raises carStoppedInZone.
             StartCoroutine(CheckForEndOfLevel());
         }
         
@@ -89,8 +90,9 @@ public class CollisionDetector : MonoBehaviour {
     IEnumerator CheckForEndOfLevel()
     {
         // Full is checked before the wait, not after it.
-        if (CarUnloadingPoint.instance.Full)
+        if (CarUnloadingPoint.instance.Full && !waitingForEndOfLevel)
         {
+            waitingForEndOfLevel = true;
             yield return new WaitForSeconds(waitForEndOfLevel);
             if (carStoppedInZone != null)
                 carStoppedInZone();

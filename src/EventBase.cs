@@ -63,7 +63,7 @@ public class EventBase<T> : EventBaseParent where T : EventBase<T>
             catch (TargetInvocationException e)
             {
                 UnityEngine.Debug.LogError("EventSystem. Exception \"" + e.InnerException.Message + "\" occurs in invocation event \"" +
-                                        eventDelegate.Method.Name + "\" for \"" + eventDelegate.Target.GetType().Name +
+                                        eventDelegate.Method.Name + "\" for \"" + eventDelegate.Method.DeclaringType.Name +
                                         "\". Exception occurs in function \"" + e.InnerException.TargetSite.Name +
                                         "\" in \"" + e.InnerException.TargetSite.DeclaringType + "\".");
             }

@@ -35,14 +35,16 @@ public class NativeNotificationListener : MonoBehaviour
 
     private void OnNotificationClicked(Dictionary<string, string> notification)
     {
-        // The indexer throws when "action" or "actioninfo" is absent, so a notification must carry
-        // both keys.
-        if (notification["action"] == "opengame")
+        // A notification without an "action" key opens nothing; one with an action must carry
+        // "actioninfo".
+        string action;
+        notification.TryGetValue("action", out action);
+        if (action == "opengame")
         {
             // actioninfo is escaped so that it forms only the id value of the store link.
             Application.OpenURL("market://details?id=" + Uri.EscapeDataString(notification["actioninfo"]));
         }
-        else if (notification["action"] == "openurl")
+        else if (action == "openurl")
         {
             string url = notification["actioninfo"];
             // Only absolute http or https links are opened; any other scheme is ignored.

@@ -92,6 +92,7 @@ public class Res_Global : MonoBehaviour
 	private void Init ()
 	{
 		CheckForExistedReference ();
+		if (link != this) return;
 		InitDownloadData ();
 		SetStorage ();
 	}
@@ -367,12 +368,12 @@ public class Res_Global : MonoBehaviour
 			
 			if(requests[resName].GetContentType == DownloadContentType.AssetBundle)
 			{
-				requests[resName].SendUpdate(GetResource (resName, storage));
+				downloadRequest.SetFromStorage(GetResource (resName, storage));
 			}
 			
 			else
 			{
-				requests[resName].SendUpdate(null);	   
+				downloadRequest.SetFromStorage(null);	   
 				
 			}
 			return;
@@ -381,8 +382,10 @@ public class Res_Global : MonoBehaviour
 		
 		if (status == DownloadStatus.Error)
 		{
-			error = " Res_Global -> Resource Handler " + resName + " | Resource download Failed - Default Resource Setted";
+			error = " Res_Global -> Resource Handler " + resName + " | Resource download Failed";
 			SetException (error, true);
+			downloadRequest.SetError(error);
+			downloadRequest.SendUpdate(storage.ContainsKey(resName) ? storage[resName] : null);
 			return;		
 		}
 		
@@ -474,7 +477,6 @@ public class Res_Global : MonoBehaviour
 		if (currentRequest.LoadLocally)
 		{
 			Debug.Log("Try To Get locally");
-			currentRequest.SetLoadLocally = false;
 			fullPath = "file://" + GetLocalPathToResource(resName, currentRequest.Type);
 			download = new WWW (fullPath);
 			downloads.Add (resName, download);
@@ -539,6 +541,8 @@ public class Res_Global : MonoBehaviour
 		{
 			if (currentRequest.LoadLocally)
 			{
+				currentRequest.SetLoadLocally = false;
+				isError = false;
 				goto LOAD_ATTEMPT;
 			}
 			
@@ -553,6 +557,8 @@ public class Res_Global : MonoBehaviour
 				storage.Add(resName, defaultPrefab);
 				currentRequest.SendUpdate(GetResource(resName, data.GetStorage()));
 			}
+			else
+				currentRequest.SendUpdate(null);
 
 			
 		}

@@ -153,6 +153,8 @@ public class JobTests : GameTest
 	{
 		Boot();
 		StartLevel1();
+		int raised = 0;
+		CollisionDetector.instance.carStoppedInZone += () => raised++;
 		StopInLoadZone();
 		Assert.Contains("cargo loaded", Look());
 		Assert.Contains("load zone cargo 0", Look());
@@ -162,6 +164,8 @@ public class JobTests : GameTest
 		Assert.DoesNotContain("screen VictoryGUI", Look());
 		Run("wait 2.5");
 		Assert.Contains("screen VictoryGUI", Look());
+		Run("wait 2.5");
+		Assert.Equal(1, raised);
 		Assert.Contains("<levelNumber>2</levelNumber>\n    <isLoked>false</isLoked>", File.ReadAllText(Path.Combine(saveDir, "PlayerLevelData")).Replace("\r", ""));
 		Assert.Equal(3, LevelManager.instance.GetLevelData(1).starsCount);
 	}

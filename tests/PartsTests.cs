@@ -8,6 +8,10 @@ using Xunit;
 public class PartsTests : GameTest
 {
 	class Ping : EventBase<Ping> { }
+	class Pong : EventBase<Pong> { }
+
+	static int pongs;
+	static void StaticThrower(Pong p) { pongs++; throw new InvalidOperationException("static boom"); }
 
 	readonly List<string> returned = new List<string>();
 
@@ -55,6 +59,13 @@ public class PartsTests : GameTest
 		Assert.Equal(2, first);
 		Events.Unsubscribe(a);
 		Events.Unsubscribe(b);
+		pongs = 0;
+		Events.Subscribe<Pong>(StaticThrower);
+		Events.CallSync(new Pong());
+		Events.CallSync(new Pong());
+		Events.Unsubscribe<Pong>(StaticThrower);
+		Assert.Equal(2, pongs);
+		Assert.Contains("static boom", output.ToString());
 	}
 
 	[Fact]
@@ -63,6 +74,8 @@ public class PartsTests : GameTest
 		using (var server = new LoopbackServer(new Dictionary<string, string> { { "quests_content.unity3d", "q" }, { "goods_content.unity3d", "g" }, { "town_content.unity3d", "s" } }))
 		{
 			LoadExample(server.Url);
+			new GameObject("Copy").AddComponent<Res_Global>();
+			Assert.DoesNotContain("Exception", output.ToString());
 			Res_Global.GetPrefab(Returned, "Crate", DownloadType.ContentPack);
 			Assert.Equal(new[] { "Crate Completed Crate" }, returned);
 			Res_Handler.link.LoadResource(DownloadType.ContentPack, ModuleType.Quests);
@@ -71,6 +84,8 @@ public class PartsTests : GameTest
 			Assert.True(StepUntil(() => returned.Count == 3 && Res_Global.GetPrefab("quests", DownloadType.ContentPack) != null));
 			Assert.Equal("quests_content", Res_Global.GetPrefab("quests", DownloadType.ContentPack).name);
 			Assert.Equal("goods Completed goods_content", returned[2]);
+			Res_Global.GetPrefab(r => returned.Add("again " + r.Status + " " + r.Resource.name), "goods", DownloadType.ContentPack);
+			Assert.Equal(new[] { "again Completed goods_content" }, returned.GetRange(3, returned.Count - 3));
 			Res_Handler.link.LoadScene("town", DownloadType.ContentPack);
 			Assert.True(StepUntil(() => server.Requests.Contains("/town_content.unity3d")));
 			Res_Global.ClearAllPrefabs();
@@ -88,10 +103,15 @@ public class PartsTests : GameTest
 			Res_Global.GetPrefab(Returned, "Crate", DownloadType.ContentPack);
 			Res_Global.GetPrefab(Returned, "missing", DownloadType.ContentPack);
 			Res_Global.GetPrefab(Returned, "lost", DownloadType.DataPack);
-			Assert.True(StepUntil(() => returned.Count == 3));
-			Assert.True(StepUntil(() => Res_Global.GetPrefab("lost", DownloadType.DataPack) == null && output.ToString().Contains("lost | Resource Not Found")));
-			Assert.Equal(new[] { "Crate Completed Crate", "Crate Completed Crate", "missing Error Placeholder" }, returned);
+			Assert.True(StepUntil(() => returned.Count == 4));
+			Assert.Equal(new[] { "Crate Completed Crate", "Crate Completed Crate" }, returned.GetRange(0, 2));
+			Assert.Contains("missing Error Placeholder", returned);
+			Assert.Contains("lost Error ", returned);
 			Assert.Contains("/lost_data.unity3d", server.Requests);
+			returned.Clear();
+			Res_Global.GetPrefab(Returned, "missing", DownloadType.ContentPack);
+			Res_Global.GetPrefab(Returned, "lost", DownloadType.DataPack);
+			Assert.Equal(new[] { "missing Error Placeholder", "lost Error " }, returned);
 		}
 	}
 
