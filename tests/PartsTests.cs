@@ -107,6 +107,8 @@ public class PartsTests : GameTest
 			Assert.Equal(new[] { "Crate Completed Crate", "Crate Completed Crate" }, returned.GetRange(0, 2));
 			Assert.Contains("missing Error Placeholder", returned);
 			Assert.Contains("lost Error ", returned);
+			Assert.Null(Res_Global.GetPrefab("lost", DownloadType.DataPack));
+			Assert.Contains("lost | Resource Not Found", output.ToString());
 			Assert.Contains("/lost_data.unity3d", server.Requests);
 			returned.Clear();
 			Res_Global.GetPrefab(Returned, "missing", DownloadType.ContentPack);
